@@ -938,7 +938,7 @@ public class CGameManager : Photon.MonoBehaviour
 
 		Get.Clear(Instance.scoreDeathsBuilder,false);
 		
-		Instance.scoreDeathsBuilder.Append(Get.Colored(blueTeamIsFirst == 1 ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.BlueTeamDeaths.ToString(),
+		Instance.scoreDeathsBuilder.Append(Get.Colored(blueTeamIsFirst == 1 ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.RedTeamDeaths.ToString(),
 			blueTeamIsFirst == 1 ? Color.cyan : Color.red) + Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
@@ -1008,7 +1008,7 @@ public class CGameManager : Photon.MonoBehaviour
 				Instance.scoreScoresBuilder.Append(Get.Sized(sortedList[i].Score.ToString(),16));				
 			}
 		}
-		Instance.scoreDeathsBuilder.Append(Environment.NewLine + Get.Colored(redTeamIsFirst == 1 ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.BlueTeamDeaths.ToString(),
+		Instance.scoreDeathsBuilder.Append(Environment.NewLine + Get.Colored(redTeamIsFirst == 1 ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.RedTeamDeaths.ToString(),
 			redTeamIsFirst == 1 ? Color.cyan : Color.red) + Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
