@@ -39,7 +39,7 @@ public static class Host
 		Player input = ReInput.players.GetPlayer(0);
 		switch (words[0])
 		{
-			case "room": Room(words[1], int.Parse(words[2])); break;
+			case "room": SetRoomProperty(words[1], int.Parse(words[2])); break;
 			case "start": Start(words.Length > 1 ? words[1] : "master", words.Length > 2 ? int.Parse(words[2]) : 8); break;
 			case "join": Join(words[1]); break;
 			case "leave": Leave(words[1]); break;
@@ -55,7 +55,7 @@ public static class Host
 	}
 
 	/// <summary>A room property for the next room that is joined, and for the room we are in.</summary>
-	static void Room(string key, int value)
+	static void SetRoomProperty(string key, int value)
 	{
 		roomProperties[key] = value;
 		if (PhotonNetwork.room != null) PhotonNetwork.room.customProperties[key] = value;
