@@ -68,7 +68,9 @@ public class RuleTests
 		Assert.Contains("ScoreDeaths: 7 | 7 | 4 | 4", screen);
 		Run("set Bob Score 0");
 		CGameManager.UpdateScoreList();
-		Assert.Contains("ScoreNames: [ TEAM BLUE ] | me | [ TEAM RED ] | Bob", Host.Show());
+		screen = Host.Show();
+		Assert.Contains("ScoreNames: [ TEAM BLUE ] | me | [ TEAM RED ] | Bob", screen);
+		Assert.Contains("ScoreDeaths: 4 | 4 | 7 | 7", screen);
 	}
 
 	[Fact]
