@@ -876,16 +876,15 @@ public class CGameManager : Photon.MonoBehaviour
 			return -1 * s1.Score.CompareTo(s2.Score);
 		});
 
-		// Team value 1 is blue, which is what the "== 1" checks below rely on.
-		int blueTeamIsFirst = CPlayerManager.BlueTeamScore>=CPlayerManager.RedTeamScore? (int)Teams.Blue :(int) Teams.Red;
-		int redTeamIsFirst = CPlayerManager.BlueTeamScore>=CPlayerManager.RedTeamScore? (int)Teams.Red :(int) Teams.Blue;
+		int firstTeam = CPlayerManager.BlueTeamScore>=CPlayerManager.RedTeamScore? (int)Teams.Blue :(int) Teams.Red;
+		int secondTeam = CPlayerManager.BlueTeamScore>=CPlayerManager.RedTeamScore? (int)Teams.Red :(int) Teams.Blue;
 		Get.Clear(Instance.scorePingsBuilder,false);
 		Instance.scorePingsBuilder.Append(Environment.NewLine);
 
 		bool allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team==blueTeamIsFirst)
+			if (sortedList[i].Team==firstTeam)
 			{	
 				if (allowRow)
 				{
@@ -902,12 +901,12 @@ public class CGameManager : Photon.MonoBehaviour
 		}
 
 		Get.Clear(Instance.scoreNamesBuilder,false);
-		Instance.scoreNamesBuilder.Append(Get.Colored("[ TEAM " + (blueTeamIsFirst == 1 ? "BLUE ]" : "RED ]"),
-			blueTeamIsFirst == 1 ? Color.cyan : Color.red) + Environment.NewLine);
+		Instance.scoreNamesBuilder.Append(Get.Colored("[ TEAM " + (firstTeam == (int)Teams.Blue ? "BLUE ]" : "RED ]"),
+			firstTeam == (int)Teams.Blue ? Color.cyan : Color.red) + Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team == blueTeamIsFirst)
+			if (sortedList[i].Team == firstTeam)
 			{	
 				if (allowRow)
 				{
@@ -920,12 +919,12 @@ public class CGameManager : Photon.MonoBehaviour
 		}
 
 		Get.Clear(Instance.scoreScoresBuilder,false); 
-		Instance.scoreScoresBuilder.Append(Get.Colored(blueTeamIsFirst == 1 ? CPlayerManager.BlueTeamScore.ToString() : CPlayerManager.RedTeamScore.ToString(),
-			blueTeamIsFirst == 1 ? Color.cyan : Color.red) + Environment.NewLine);
+		Instance.scoreScoresBuilder.Append(Get.Colored(firstTeam == (int)Teams.Blue ? CPlayerManager.BlueTeamScore.ToString() : CPlayerManager.RedTeamScore.ToString(),
+			firstTeam == (int)Teams.Blue ? Color.cyan : Color.red) + Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team==blueTeamIsFirst)
+			if (sortedList[i].Team==firstTeam)
 			{	
 				if (allowRow)
 				{
@@ -938,12 +937,12 @@ public class CGameManager : Photon.MonoBehaviour
 
 		Get.Clear(Instance.scoreDeathsBuilder,false);
 		
-		Instance.scoreDeathsBuilder.Append(Get.Colored(blueTeamIsFirst == 1 ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.RedTeamDeaths.ToString(),
-			blueTeamIsFirst == 1 ? Color.cyan : Color.red) + Environment.NewLine);
+		Instance.scoreDeathsBuilder.Append(Get.Colored(firstTeam == (int)Teams.Blue ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.RedTeamDeaths.ToString(),
+			firstTeam == (int)Teams.Blue ? Color.cyan : Color.red) + Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team==blueTeamIsFirst)
+			if (sortedList[i].Team==firstTeam)
 			{	
 				if (allowRow)
 				{
@@ -961,7 +960,7 @@ public class CGameManager : Photon.MonoBehaviour
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team == redTeamIsFirst)
+			if (sortedList[i].Team == secondTeam)
 			{	
 				if (allowRow)
 				{
@@ -976,12 +975,12 @@ public class CGameManager : Photon.MonoBehaviour
 				Instance.scorePingsBuilder.Append(ping);
 			}
 		}
-		Instance.scoreNamesBuilder.Append(Environment.NewLine + Get.Colored("[ TEAM " + (redTeamIsFirst == 1 ? "BLUE ]" : "RED ]"),
-			redTeamIsFirst == 1 ? Color.cyan : Color.red)+ Environment.NewLine);
+		Instance.scoreNamesBuilder.Append(Environment.NewLine + Get.Colored("[ TEAM " + (secondTeam == (int)Teams.Blue ? "BLUE ]" : "RED ]"),
+			secondTeam == (int)Teams.Blue ? Color.cyan : Color.red)+ Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team == redTeamIsFirst)
+			if (sortedList[i].Team == secondTeam)
 			{	
 				if (allowRow)
 				{
@@ -993,12 +992,12 @@ public class CGameManager : Photon.MonoBehaviour
 			}
 		}
 		
-		Instance.scoreScoresBuilder.Append(Environment.NewLine + Get.Colored(redTeamIsFirst == 1 ? CPlayerManager.BlueTeamScore.ToString() : CPlayerManager.RedTeamScore.ToString(),
-			redTeamIsFirst == 1 ? Color.cyan : Color.red) + Environment.NewLine);
+		Instance.scoreScoresBuilder.Append(Environment.NewLine + Get.Colored(secondTeam == (int)Teams.Blue ? CPlayerManager.BlueTeamScore.ToString() : CPlayerManager.RedTeamScore.ToString(),
+			secondTeam == (int)Teams.Blue ? Color.cyan : Color.red) + Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team==redTeamIsFirst)
+			if (sortedList[i].Team==secondTeam)
 			{	
 				if (allowRow)
 				{
@@ -1008,12 +1007,12 @@ public class CGameManager : Photon.MonoBehaviour
 				Instance.scoreScoresBuilder.Append(Get.Sized(sortedList[i].Score.ToString(),16));				
 			}
 		}
-		Instance.scoreDeathsBuilder.Append(Environment.NewLine + Get.Colored(redTeamIsFirst == 1 ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.RedTeamDeaths.ToString(),
-			redTeamIsFirst == 1 ? Color.cyan : Color.red) + Environment.NewLine);
+		Instance.scoreDeathsBuilder.Append(Environment.NewLine + Get.Colored(secondTeam == (int)Teams.Blue ? CPlayerManager.BlueTeamDeaths.ToString() : CPlayerManager.RedTeamDeaths.ToString(),
+			secondTeam == (int)Teams.Blue ? Color.cyan : Color.red) + Environment.NewLine);
 		allowRow = false;
 		for (int i = 0; i < sortedList.Count; i++)
 		{	
-			if (sortedList[i].Team==redTeamIsFirst)
+			if (sortedList[i].Team==secondTeam)
 			{	
 				if (allowRow)
 				{
