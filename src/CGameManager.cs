@@ -346,24 +346,22 @@ public class CGameManager : Photon.MonoBehaviour
     /// </summary>
     public void GetRandomBoxNumbers()
     {
-        bool shouldRebun = false;
+        bool shouldRecombine = false;
         // If there is no room yet, there is nothing to read from.
         if (PhotonNetwork.room == null || PhotonNetwork.room.customProperties == null) {  return;}
         for (int i = 0; i < BoxRandomizer.randomizers.Count; i++)
         {
             if (PhotonNetwork.room.customProperties.ContainsKey("box"+ BoxRandomizer.randomizers[i].ID)){
-                object bop = PhotonNetwork.room.customProperties["box"+ BoxRandomizer.randomizers[i].ID];
-                int bopInt = (int)bop;
+                int option = (int)PhotonNetwork.room.customProperties["box"+ BoxRandomizer.randomizers[i].ID];
 
-                bool result = BoxRandomizer.SetOptionByID(BoxRandomizer.randomizers[i].ID, bopInt);
-                if (result){
-                    shouldRebun = true;
+                if (BoxRandomizer.SetOptionByID(BoxRandomizer.randomizers[i].ID, option)){
+                    shouldRecombine = true;
                 }
             }
         }
 
 
-        if (shouldRebun)
+        if (shouldRecombine)
         {
         	if(RuntimeMeshBatcherController.instance.initCombined) {
         		RuntimeMeshBatcherController.instance.UncombineMeshes();
