@@ -1223,9 +1223,9 @@ public class CGameManager : Photon.MonoBehaviour
     /// Team 1 is blue and team 2 is red. Once a team is chosen, the pick menu gives way to the mode
     /// explanation.
     /// </summary>
-    public void SelectTeam(int i)
+    public void SelectTeam(int team)
     {
-        if (i == 1)
+        if (team == (int)Teams.Blue)
         {
             // A team is full at half the room size, rounded up. With a maxPlayers of 7, each team
             // can hold 4 players.
@@ -1237,7 +1237,7 @@ public class CGameManager : Photon.MonoBehaviour
         }
         // Team 2 is checked the same way as team 1. Any other value skips both checks and is
         // assigned as the team without any capacity limit.
-        if (i==2)
+        if (team == (int)Teams.Red)
         {
             if (CPlayerManager.RedPlayers>=Mathf.CeilToInt(PhotonNetwork.room.maxPlayers*0.5f))
             {
@@ -1247,7 +1247,7 @@ public class CGameManager : Photon.MonoBehaviour
         }
         if (CPlayerManager.myPlayer != null)
         {
-            CPlayerManager.myPlayer.Team = (byte)i;
+            CPlayerManager.myPlayer.Team = (byte)team;
         }
         
         PickTeamMenu.alpha = 0;
