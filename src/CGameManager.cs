@@ -580,7 +580,7 @@ public class CGameManager : Photon.MonoBehaviour
 				float restartCounterDuration = 15f;
 				if (RemainingSeconds < -1f * restartCounterDuration)
 				{
-					timerUI.text = ("Restarting!");
+					timerUI.text = "Restarting!";
 					if (PhotonNetwork.isMasterClient)
 					{ 
 						// Only the master client loads the level, because PhotonNetwork.LoadLevel
@@ -1128,17 +1128,17 @@ public class CGameManager : Photon.MonoBehaviour
 	/// cleared. A score point is only added on the owning client, so it is only counted once. This
 	/// also resets the 10-second auto-assign timer.
 	/// </summary>
-	public static void DoTransferFire(int setOnFireID, bool addscore)
+	public static void DoTransferFire(int setOnFireID, bool addScore)
 	{
 		Instance.lastTimeSetOnFire = Time.time;
 		for (int i = 0; i < CPlayerManager.playersList.Count; i++)
 		{
-			if (CPlayerManager.playersList[i].photonView.ownerId == (setOnFireID))
+			if (CPlayerManager.playersList[i].photonView.ownerId == setOnFireID)
 			{  	
 				CPlayerManager.playersList[i].IsOnFire = true;
 				if (CPlayerManager.playersList[i].photonView.isMine)
 				{
-					if (addscore)
+					if (addScore)
 					{
 						CPlayerManager.playersList[i].Score++;
 					}
@@ -1213,8 +1213,7 @@ public class CGameManager : Photon.MonoBehaviour
     public static float lastTimeFoundAction = 0f;
 	private void UpdateMapOnce()
     {
-        Bounds bounds = wholeMap.bounds;
-        Pathfinder.Instance.DynamicRaycastUpdate(bounds);
+        Pathfinder.Instance.DynamicRaycastUpdate(wholeMap.bounds);
     }
 
 	[NonSerialized]
